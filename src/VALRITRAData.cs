@@ -8,11 +8,8 @@ using INTEX.DataBase.Tools;
 using ReflectionStudio.Core.Events;
 using Microsoft.Office.Interop.Excel;
 using System.Windows.Controls;
-using Intex.Utility;
-using ReflectionStudio.Core.Extensions;
 using System.Windows;
 using ReflectionStudio.Core.Helpers;
-using ReflectionStudio.Components.Docks;
 
 
 namespace WPFExcelReport

@@ -8,13 +8,9 @@ using INTEX.DataBase.Tools;
 using System.IO;
 using Microsoft.Office.Interop.Excel;
 using Visibility = System.Windows.Visibility;
-using ReflectionStudio.Core.Extensions;
 using ReflectionStudio.Core.Helpers;
-using ReflectionStudio.Components.Docks;
 using ReflectionStudio.Core;
 using ReflectionStudio.Components.UserControls;
-using Intex.Utility;
-using NordeDor.DataBase.Tools;
 
 namespace WPFExcelReport
 {
@@ -128,9 +124,7 @@ namespace WPFExcelReport
                 Standard = "EKGB";
                 TemplatePath = Path.Combine(PathHelper.ApplicationPath, @"Report\EVBEREL\EVBERELReport.xls");
                 destfolder = SetFolder(Root, "采购部");
-                // Month and day are not zero-padded, so e.g. year 2024, month 1, day 12 and month
-                // 11, day 2 both yield "2024112".
-                string strSYSDATE = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
+                string strSYSDATE = DateTime.Now.ToString("yyyyMMdd");
 				string spec = "采购入库统计" + strSYSDATE;
                 exAgent.CheckWorkBook(spec);
                 ServerShareFile("", year, month, spec, fileType);
