@@ -64,7 +64,8 @@ namespace WPFExcelReport.Tests
         }
 
         /// <summary>Builds the UI row as btnQuery_Click does from the filter boxes and picked dates.</summary>
-        private DataTable Query(string flfd = "", string supp = "", string article = "", string fromdndate = "", string enddndate = "")
+        private DataTable Query(string fkrs = "", string flfd = "", string supp = "", string article = "",
+            string fromdate = "", string enddate = "", string fromdndate = "", string enddndate = "")
         {
             var tableUI = new DataTable("UIData");
             foreach (string column in new[] { "FROMDNDATE", "ENDDNDATE", "FROMDATE", "ENDDATE", "FKRS", "FLFD", "SUPP", "ARTICLE" })
@@ -72,9 +73,9 @@ namespace WPFExcelReport.Tests
             DataRow dwUI = tableUI.NewRow();
             dwUI["FROMDNDATE"] = fromdndate == "" ? "0" : fromdndate;
             dwUI["ENDDNDATE"] = enddndate == "" ? "99999999" : enddndate;
-            dwUI["FROMDATE"] = "20000000";
-            dwUI["ENDDATE"] = "99999999";
-            dwUI["FKRS"] = "AA";
+            dwUI["FROMDATE"] = fromdate == "" ? "20000000" : fromdate;
+            dwUI["ENDDATE"] = enddate == "" ? "99999999" : enddate;
+            dwUI["FKRS"] = fkrs == "" ? "AA" : fkrs;
             dwUI["FLFD"] = m_Data.Right("000000" + flfd, 6);
             dwUI["SUPP"] = m_Data.Right("00000000" + supp, 8);
             dwUI["ARTICLE"] = article;
@@ -97,9 +98,10 @@ namespace WPFExcelReport.Tests
             Assert.Equal(new[] { "华纺织造", "华纺织造", "东方染料" }, Column(all, "SUPPNAME"));
             Assert.Equal(new[] { "纯棉纱", "纯棉纱", "活性红" }, Column(all, "ARTDES"));
 
-            Assert.Equal(new[] { "AB-123", "AB-123" }, Column(Query(flfd: "123"), "ORDERNO"));
+            Assert.Equal(new[] { "AB-123", "AB-123" }, Column(Query(fkrs: "AB", flfd: "123"), "ORDERNO"));
             Assert.Equal(new[] { "AB-456" }, Column(Query(supp: "2002"), "ORDERNO"));
             Assert.Equal(new[] { "YARN-40S", "YARN-40S" }, Column(Query(article: "40S"), "ARTICLE"));
+            Assert.Equal(new[] { "AB-456" }, Column(Query(fromdate: "20260201", enddate: "20260228"), "ORDERNO"));
             Assert.Equal(new[] { "20260120" }, Column(Query(fromdndate: "20260115", enddndate: "20260131"), "GPEINDAT"));
         }
 
@@ -139,6 +141,7 @@ namespace WPFExcelReport.Tests
             for (int i = 0; i < rows.Length; i++)
                 Assert.Equal(rows[i], sheet.GetRow(i + 1).Cells.Select(cell =>
                     cell.CellType == CellType.Numeric ? (object)cell.NumericCellValue : cell.StringCellValue).ToArray());
+            Directory.Delete(root, true);
         }
     }
 }
