@@ -10,29 +10,17 @@ namespace Microsoft.Office.Interop.Excel
     public class Application
     {
         public bool Visible;
-        public Workbooks Workbooks;
-
-        public Application()
-        {
-            Workbooks = new Workbooks(this);
-        }
+        public Workbooks Workbooks = new Workbooks();
     }
 
     public class Workbooks : List<Workbook>
     {
-        private readonly Application application;
-
-        public Workbooks(Application application)
-        {
-            this.application = application;
-        }
-
         public Workbook Open(string filename)
         {
             Workbook workbook;
             using (FileStream stream = File.OpenRead(filename))
             {
-                workbook = new Workbook(application, filename, new HSSFWorkbook(stream));
+                workbook = new Workbook(this, filename, new HSSFWorkbook(stream));
             }
             Add(workbook);
             return workbook;
@@ -41,12 +29,12 @@ namespace Microsoft.Office.Interop.Excel
 
     public class Workbook
     {
-        private readonly Application application;
+        private readonly Workbooks workbooks;
         private readonly HSSFWorkbook book;
 
-        public Workbook(Application application, string fullName, HSSFWorkbook book)
+        public Workbook(Workbooks workbooks, string fullName, HSSFWorkbook book)
         {
-            this.application = application;
+            this.workbooks = workbooks;
             FullName = fullName;
             this.book = book;
             Worksheets = new Sheets(book);
@@ -72,7 +60,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public void Close()
         {
-            application.Workbooks.Remove(this);
+            workbooks.Remove(this);
         }
     }
 
