@@ -86,9 +86,13 @@ namespace INTEX.DataBase.Tools
             workbook.SaveAs(name == "" ? FileName : name);
         }
 
+        /// <summary>
+        /// Closes the workbook, if one was opened.
+        /// </summary>
         public void Close()
         {
-            workbook.Close();
+            if (workbook != null)
+                workbook.Close();
         }
     }
 }

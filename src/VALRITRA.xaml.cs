@@ -134,9 +134,9 @@ namespace WPFExcelReport
 
                     if (strFKRS == "")
                     { strFKRS = "AA"; }
-                    // Empty dates get defaults that cover every date: receipt from 0 turns the
-                    // receipt filter off, order dates from "20000000" to "99999999". The defaults
-                    // stay in the fields for later queries until a date is picked again.
+                    // Empty dates get defaults that cover every date: receipt from 0 to "99999999"
+                    // turns the receipt filter off, order dates from "20000000" to "99999999". The
+                    // defaults stay in the fields for later queries until a date is picked again.
                     if (fromdndate == "")
                     { fromdndate = "0"; }
                     if (enddndate == "")

@@ -58,8 +58,8 @@ namespace WPFExcelReport
                
 
                 // Sentinel values switch filters off: KRS 'AA', LFD '000000', SUPP '00000000' and
-                // FROMDNDATE '0' match every row. The caller pads LFD to 6 and SUPP to 8
-                // characters so real values compare against the stored codes.
+                // FROMDNDATE '0' with ENDDNDATE '99999999' match every row. The caller pads LFD to 6
+                // and SUPP to 8 characters so real values compare against the stored codes.
                 orlReadCommand.CommandText = @"SELECT * FROM (
   SELECT DISTINCT A.EKKAUFKRS||'-'||TO_NUMBER(A.EKKAUFLFD) AS ORDERNO,
   TO_NUMBER(A.EKKLIEFNR) AS SUPP,A.EKKBDAT,TRIM(C.LSNAME2) AS SUPPNAME,
@@ -79,7 +79,7 @@ namespace WPFExcelReport
   AND ( A.EKKAUFLFD = :LFD OR :LFD='000000' ) 
   AND ( A.EKKLIEFNR = :SUPP OR :SUPP='00000000' ) 
   AND A.EKKBDAT >=TO_NUMBER(:FROMDATE) AND A.EKKBDAT <=TO_NUMBER(:ENDDATE) )
-  WHERE ((GPEINDAT >=TO_NUMBER(:FROMDNDATE)  AND GPEINDAT <=TO_NUMBER(:ENDDNDATE)) OR TO_NUMBER(:FROMDNDATE)=0)
+  WHERE ((GPEINDAT >=TO_NUMBER(:FROMDNDATE)  AND GPEINDAT <=TO_NUMBER(:ENDDNDATE)) OR (TO_NUMBER(:FROMDNDATE)=0 AND TO_NUMBER(:ENDDNDATE)=99999999))
   AND ARTICLE LIKE '%'||:ARTICLE||'%'
   order by GPEINDAT,ORDERNO ";
                 // The same name is bound once though used twice in the SQL; Oracle named binding

@@ -141,7 +141,8 @@ namespace WPFExcelReport
 
         /// <summary>
         /// The workbook is built under a temporary name and then moved over the target; an existing
-        /// file of the same name is deleted first. KRS, year and month are not used here.
+        /// file of the same name is deleted first, once the workbook is built. KRS, year and month
+        /// are not used here.
         /// </summary>
         private void ServerShareFile(String KRS, string year, string month, string ordernumer, string fileType)
         {
@@ -155,7 +156,7 @@ namespace WPFExcelReport
                 dest = filename;
                 filenameTemp = CreateFile(ordernumer);
                 source = filenameTemp;
-                if (File.Exists(dest))
+                if (File.Exists(dest) && File.Exists(source))
                 {
                     File.Delete(dest);
                 }
@@ -180,8 +181,8 @@ namespace WPFExcelReport
         }
 
         /// <summary>
-        /// Returns the saved workbook path, or an empty string if any step fails. Close must follow
-        /// Save so the file is released before the caller moves it.
+        /// Returns the saved workbook path, or an empty string if any step fails. Close follows
+        /// Save, and any failure, so the file is released before the caller moves it.
         /// </summary>
         private string CreateFile(string orderno)
         {
@@ -198,7 +199,6 @@ namespace WPFExcelReport
                 exAgent.SetCurrentSheet(1);//激活指定工作表
                 FillInExcelData(dsSource);
 				exAgent.Save("");
-                exAgent.Close();
 
                 
 
@@ -206,6 +206,10 @@ namespace WPFExcelReport
             catch (Exception ex)
             {
                 Tracer.Error(ex.StackTrace, ex);
+            }
+            finally
+            {
+                exAgent.Close();
             }
             return fileNameNew;
         }

@@ -103,6 +103,7 @@ namespace WPFExcelReport.Tests
             Assert.Equal(new[] { "YARN-40S", "YARN-40S" }, Column(Query(article: "40S"), "ARTICLE"));
             Assert.Equal(new[] { "AB-456" }, Column(Query(fromdate: "20260201", enddate: "20260228"), "ORDERNO"));
             Assert.Equal(new[] { "20260120" }, Column(Query(fromdndate: "20260115", enddndate: "20260131"), "GPEINDAT"));
+            Assert.Equal(new[] { "20260110" }, Column(Query(enddndate: "20260115"), "GPEINDAT"));
         }
 
         [Fact]
@@ -122,6 +123,12 @@ namespace WPFExcelReport.Tests
             var report = new VALRITRAReport(dicParamater);
             report.dsSource = setUI;
             report.exAgent = m_DataX.exAgent;
+            // A workbook that cannot be made, here for want of its template, leaves the earlier export.
+            string template = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Report", "EVBEREL", "EVBERELReport.xls");
+            File.Move(template, template + ".away");
+            try { report.WriteExcelReport("Test"); }
+            finally { File.Move(template + ".away", template); }
+            Assert.Equal("an earlier export of the same day", File.ReadAllText(expected));
             report.WriteExcelReport("Test");
 
             Assert.Equal(expected, report.filename.Replace('\\', Path.DirectorySeparatorChar));
