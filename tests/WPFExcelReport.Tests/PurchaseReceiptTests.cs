@@ -9,6 +9,7 @@ using INTEX.DataBase.Tools;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using Npgsql;
+using ReflectionStudio.Core.Helpers;
 using Xunit;
 
 namespace WPFExcelReport.Tests
@@ -124,7 +125,7 @@ namespace WPFExcelReport.Tests
             report.dsSource = setUI;
             report.exAgent = m_DataX.exAgent;
             // A workbook that cannot be made, here for want of its template, leaves the earlier export.
-            string template = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Report", "EVBEREL", "EVBERELReport.xls");
+            string template = Path.Combine(PathHelper.ApplicationPath, "Report", "EVBEREL", "EVBERELReport.xls");
             File.Move(template, template + ".away");
             try { report.WriteExcelReport("Test"); }
             finally { File.Move(template + ".away", template); }
