@@ -130,7 +130,7 @@ namespace WPFExcelReport
                     // "123" becomes "000123".
                     string strFLFD = m_Data.Right("000000" + txtFLFD.Text.Trim(), 6);
                     string strSupp = m_Data.Right("00000000" + txtSUPP.Text.Trim(), 8);
-                    string strArtical = txtARTICLE.Text.Trim();
+                    string strArticle = txtARTICLE.Text.Trim();
 
                     if (strFKRS == "")
                     { strFKRS = "AA"; }
@@ -147,7 +147,7 @@ namespace WPFExcelReport
                     { enddate = "99999999"; }
 
                     dwUI["FROMDNDATE"] = fromdndate; dwUI["ENDDNDATE"] = enddndate; dwUI["FROMDATE"] = fromdate; dwUI["ENDDATE"] = enddate;
-                    dwUI["FKRS"] = strFKRS; dwUI["FLFD"] = strFLFD; dwUI["SUPP"] = strSupp; dwUI["ARTICLE"] = strArtical;
+                    dwUI["FKRS"] = strFKRS; dwUI["FLFD"] = strFLFD; dwUI["SUPP"] = strSupp; dwUI["ARTICLE"] = strArticle;
                     tempDataSet = m_Data.BuildVALRITRAData(dwUI);
                     setUI.Merge(tempDataSet);
                     MasterDg.DataContext = setUI.Tables["WASTAMM"];

@@ -36,21 +36,21 @@ namespace WPFExcelReport
         /// ARTICLE. Always returns a DataSet, empty when the query fails, because errors are only
         /// traced.
         /// </summary>
-        public System.Data.DataSet GetEKGB(DataRow dwABPOS)
+        public System.Data.DataSet GetEKGB(DataRow dwUI)
         {
             DataSet setReturn;
             //
             DataSet tempSet = new DataSet();
             string tableName = "WASTAMM";
 
-            string FROMDNDATE = dwABPOS["FROMDNDATE"].ToString().Trim();
-            string ENDDNDATE = dwABPOS["ENDDNDATE"].ToString().Trim();
-            string FROMDATE = dwABPOS["FROMDATE"].ToString().Trim();
-            string ENDDATE = dwABPOS["ENDDATE"].ToString().Trim();
-            string KRS = dwABPOS["FKRS"].ToString().Trim();
-            string LFD = dwABPOS["FLFD"].ToString().Trim();
-            string SUPP = dwABPOS["SUPP"].ToString().Trim();
-            string ART = dwABPOS["ARTICLE"].ToString().Trim();
+            string FROMDNDATE = dwUI["FROMDNDATE"].ToString().Trim();
+            string ENDDNDATE = dwUI["ENDDNDATE"].ToString().Trim();
+            string FROMDATE = dwUI["FROMDATE"].ToString().Trim();
+            string ENDDATE = dwUI["ENDDATE"].ToString().Trim();
+            string KRS = dwUI["FKRS"].ToString().Trim();
+            string LFD = dwUI["FLFD"].ToString().Trim();
+            string SUPP = dwUI["SUPP"].ToString().Trim();
+            string ART = dwUI["ARTICLE"].ToString().Trim();
 
             try
             {

@@ -66,14 +66,14 @@ namespace WPFExcelReport
         /// Writes data from row 2, column 1, leaving row 1 for the header. The xStart and yStart
         /// parameters are not used for the write itself.
         /// </summary>
-        public void FillInExcelData(DataSet setSoruce, int xStart = 2, int yStart = 1)	//从第二列开始复制	
+        public void FillInExcelData(DataSet setSource, int xStart = 2, int yStart = 1)	//从第二列开始复制	
         {
             try
             {				
 				int iRow = xStart;
 				int iCol = yStart;
                
-				DataTable tmpTable = setSoruce.Tables["WASTAMM"];
+				DataTable tmpTable = setSource.Tables["WASTAMM"];
 				// A fixed column list pins the Excel column order regardless of the query's column
 				// order; Merge with Ignore drops any extra source columns.
 				DataTable tempData = new DataTable();
@@ -144,17 +144,17 @@ namespace WPFExcelReport
         /// file of the same name is deleted first, once the workbook is built. KRS, year and month
         /// are not used here.
         /// </summary>
-        private void ServerShareFile(String KRS, string year, string month, string ordernumer, string fileType)
+        private void ServerShareFile(String KRS, string year, string month, string spec, string fileType)
         {
 
             string filenameTemp = "";
-            string planRecordNum = ordernumer;
+            string planRecordNum = spec;
             string source, dest;
             try
             {               
                 filename = destfolder + @"\" + planRecordNum + ".xls";
                 dest = filename;
-                filenameTemp = CreateFile(ordernumer);
+                filenameTemp = CreateFile(spec);
                 source = filenameTemp;
                 if (File.Exists(dest) && File.Exists(source))
                 {
@@ -184,17 +184,17 @@ namespace WPFExcelReport
         /// Returns the saved workbook path, or an empty string if any step fails. Close follows
         /// Save, and any failure, so the file is released before the caller moves it.
         /// </summary>
-        private string CreateFile(string orderno)
+        private string CreateFile(string spec)
         {
             string fileNameNew = "";
             try
             {
                 string DocNoType = "";
-                string plan = orderno;
+                string plan = spec;
                 exAgent.Open(TemplatePath);
                 exAgent.Company = strCompany;
                 exAgent.strExcelFile = strExcelFile; 
-                exAgent.CreateNewSheet(orderno+".xls", Standard, plan, DocNoType, "");
+                exAgent.CreateNewSheet(spec+".xls", Standard, plan, DocNoType, "");
                 fileNameNew = exAgent.FileName;
                 exAgent.SetCurrentSheet(1);//激活指定工作表
                 FillInExcelData(dsSource);
