@@ -120,7 +120,6 @@ namespace WPFExcelReport
             {
                 using (new LongOperation(this, "读取符合条件的记录"))
                 {
-                    System.Data.DataSet tempDataSet = new System.Data.DataSet();
                     setUI.Clear();
                     setUI.AcceptChanges();
 
@@ -148,8 +147,7 @@ namespace WPFExcelReport
 
                     dwUI["FROMDNDATE"] = fromdndate; dwUI["ENDDNDATE"] = enddndate; dwUI["FROMDATE"] = fromdate; dwUI["ENDDATE"] = enddate;
                     dwUI["FKRS"] = strFKRS; dwUI["FLFD"] = strFLFD; dwUI["SUPP"] = strSupp; dwUI["ARTICLE"] = strArticle;
-                    tempDataSet = m_Data.BuildVALRITRAData(dwUI);
-                    setUI.Merge(tempDataSet);
+                    setUI.Merge(m_Data.BuildVALRITRAData(dwUI));
                     MasterDg.DataContext = setUI.Tables["WASTAMM"];
 
                 }

@@ -125,11 +125,9 @@ namespace WPFExcelReport
         public System.Data.DataSet BuildVALRITRAData(DataRow dwUI)
         {
             DataSet tempDataSet = new DataSet();
-            DataSet tmpSet = new DataSet();
             try
             {
-                tmpSet = GetEKGB(dwUI);
-                tempDataSet.Merge(tmpSet);
+                tempDataSet.Merge(GetEKGB(dwUI));
             }
             catch (Exception ex)
             {

@@ -70,8 +70,6 @@ namespace WPFExcelReport
         {
             try
             {				
-				int iRow = xStart;
-				int iCol = yStart;
                
 				DataTable tmpTable = setSource.Tables["WASTAMM"];
 				// A fixed column list pins the Excel column order regardless of the query's column
@@ -113,8 +111,6 @@ namespace WPFExcelReport
 
         public override void WriteExcelReport(string fileType)
         {
-            Boolean isClosed = false;
-
             try
             {
                 // These values override what the constructor read, so this report always uses the
@@ -148,11 +144,10 @@ namespace WPFExcelReport
         {
 
             string filenameTemp = "";
-            string planRecordNum = spec;
             string source, dest;
             try
             {               
-                filename = destfolder + @"\" + planRecordNum + ".xls";
+                filename = destfolder + @"\" + spec + ".xls";
                 dest = filename;
                 filenameTemp = CreateFile(spec);
                 source = filenameTemp;
@@ -190,11 +185,10 @@ namespace WPFExcelReport
             try
             {
                 string DocNoType = "";
-                string plan = spec;
                 exAgent.Open(TemplatePath);
                 exAgent.Company = strCompany;
                 exAgent.strExcelFile = strExcelFile; 
-                exAgent.CreateNewSheet(spec+".xls", Standard, plan, DocNoType, "");
+                exAgent.CreateNewSheet(spec+".xls", Standard, spec, DocNoType, "");
                 fileNameNew = exAgent.FileName;
                 exAgent.SetCurrentSheet(1);//激活指定工作表
                 FillInExcelData(dsSource);
